@@ -72,7 +72,7 @@ namespace GaldeRex
     class BelvevikDevice
     {
         string[] fields;
-        public BelvevikDevice(string reply) { fields = reply.Split(';'); }
+        public BelvevikDevice(string reply) { fields = (reply + ";;;;").Split(';'); }
         public string getProductName() { return fields[0]; }
         public string getModuleName() { return fields[1]; }
         public string getSerialNumber() { return fields[2]; }
