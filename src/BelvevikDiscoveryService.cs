@@ -12,8 +12,8 @@ namespace GaldeRex
     {
         public int Compare(Object x, Object y)
         {
-            ListViewItem itemX = (System.Windows.Forms.ListViewItem)x;
-            ListViewItem itemY = (System.Windows.Forms.ListViewItem)y;
+            ListViewItem itemX = (ListViewItem)x;
+            ListViewItem itemY = (ListViewItem)y;
             if ((itemX.Tag == null) || (itemY.Tag == null))
             {
                 return 0;
